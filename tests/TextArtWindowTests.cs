@@ -1,0 +1,77 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using SyleVio.WelcomeArt;
+using Xunit;
+
+// Windows Forms windows on parallel threads crash Mono.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public class TextArtWindowTests
+{
+    static TextArtWindowTests() => ApplicationConfiguration.Initialize();
+
+    // Opens the window as Program.Main does and shows it, since buttons do nothing before that.
+    private static TextArtWindow Open()
+    {
+        var window = new TextArtWindow();
+        window.Show();
+        return window;
+    }
+
+    private static IEnumerable<Control> All(Control parent) =>
+        parent.Controls.Cast<Control>().SelectMany(child => All(child).Prepend(child));
+
+    private static void Press(Control form, string text) =>
+        All(form).OfType<Button>().Single(button => button.Text == text).PerformClick();
+
+    // The NumericUpDown holds a TextBox of a subclass; the phrase is the plain one.
+    private static TextBox Phrase(Form window) =>
+        All(window).OfType<TextBox>().Single(box => box.GetType() == typeof(TextBox) && !box.Multiline);
+
+    private static string[] Art(Form window) =>
+        All(window).OfType<TextBox>().Single(box => box.Multiline).Lines;
+
+    [Fact]
+    public void StartShowsArtForWelcome()
+    {
+        using var window = Open();
+        Assert.Equal("WELCOME", Phrase(window).Text);
+        var art = Art(window);
+        Assert.Equal(7, art.Length);
+        Assert.All(art, row => Assert.Matches("^[# ]*$", row));
+        Assert.Contains(art, row => row.Length > 15);
+    }
+
+    [Fact]
+    public void MakeLargeTextDrawsNewPhraseAndBlankKeepsArt()
+    {
+        using var window = Open();
+        var welcome = Art(window);
+        Phrase(window).Text = "-";
+        Press(window, "Make large text");
+        var dash = Art(window);
+        Assert.NotEqual(welcome, dash);
+        Assert.Contains(dash, row => row.Contains('#'));
+        Phrase(window).Text = "   ";
+        Press(window, "Make large text");
+        Assert.Equal(dash, Art(window));
+    }
+
+    [Fact]
+    public void CopyPutsColouredRowsOnClipboard()
+    {
+        using var window = Open();
+        Phrase(window).Text = "-";
+        Press(window, "Make large text");
+        All(window).OfType<NumericUpDown>().Single().Value = 5;
+        Press(window, "Copy as WinMX text");
+        // Mono's preview drops a trailing empty row, so the rows are checked against it without them.
+        var rows = Clipboard.GetText().Split(["#NEWLINE#"], StringSplitOptions.None);
+        Assert.Equal(7, rows.Length);
+        Assert.Contains("#c5# .", rows);
+        Assert.Equal(Art(window).Where(row => row != "").Select(row => "#c5#" + row),
+            rows.Where(row => row != "#c5# ."));
+    }
+}
