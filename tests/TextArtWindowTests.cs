@@ -1,6 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using SyleVio.WelcomeArt;
 using Xunit;
@@ -32,6 +36,36 @@ public class TextArtWindowTests
 
     private static string[] Art(Form window) =>
         All(window).OfType<TextBox>().Single(box => box.Multiline).Lines;
+
+    // Presses "Open image", then answers the open dialog with the path and a message box with OK,
+    // from a timer, as under Mono both are forms; returns the message shown, if any.
+    private static string OpenImage(Form window, string path)
+    {
+        string message = null;
+        using var timer = new Timer { Interval = 100 };
+        timer.Tick += (_, _) =>
+        {
+            var dialog = Application.OpenForms.Cast<Form>().LastOrDefault(form => form != window && form.Visible);
+            // The file name is the one ComboBox that takes typing.
+            var name = dialog == null ? null
+                : All(dialog).OfType<ComboBox>().FirstOrDefault(box => box.DropDownStyle == ComboBoxStyle.DropDown);
+            if (name != null)
+            {
+                name.Text = path;
+                Press(dialog, "Open");
+            }
+            else if (dialog != null)
+            {
+                // Mono's message box draws its text itself and keeps it in this field.
+                message = (string)dialog.GetType()
+                    .GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
+                Press(dialog, "OK");
+            }
+        };
+        timer.Start();
+        Press(window, "Open image");
+        return message;
+    }
 
     [Fact]
     public void StartShowsArtForWelcome()
@@ -73,5 +107,35 @@ public class TextArtWindowTests
         Assert.Contains("#c5# .", rows);
         Assert.Equal(Art(window).Where(row => row != "").Select(row => "#c5#" + row),
             rows.Where(row => row != "#c5# ."));
+    }
+
+    [Fact]
+    public void OpenImageDrawsPicture()
+    {
+        var path = Path.Combine(Path.GetTempPath(), "welcome-art-disk.png");
+        using (var picture = new Bitmap(400, 300))
+        using (var graphics = Graphics.FromImage(picture))
+        {
+            graphics.Clear(Color.White);
+            graphics.FillEllipse(Brushes.Black, 50, 0, 300, 300);
+            picture.Save(path, ImageFormat.Png);
+        }
+        using var window = Open();
+        Assert.Null(OpenImage(window, path));
+        var art = Art(window);
+        Assert.Equal(10, art.Length);
+        Assert.InRange(art.Max(row => row.Length), 15, 23);
+        Assert.All(art, row => Assert.Matches("^ *#+$", row));
+    }
+
+    [Fact]
+    public void OpenImageOfUnreadableFileGivesMessageAndKeepsArt()
+    {
+        var path = Path.Combine(Path.GetTempPath(), "bad.png");
+        File.WriteAllText(path, "plain text");
+        using var window = Open();
+        var welcome = Art(window);
+        Assert.Equal("Could not open that image.", OpenImage(window, path));
+        Assert.Equal(welcome, Art(window));
     }
 }

@@ -113,7 +113,7 @@ internal sealed class TextArtWindow : Form
             Render(image, width, height);
         }
         catch (Exception exception) when (
-            exception is ArgumentException or IOException or ExternalException)
+            exception is ArgumentException or IOException or ExternalException or OutOfMemoryException)
         {
             MessageBox.Show(this, "Could not open that image.", Text);
         }
