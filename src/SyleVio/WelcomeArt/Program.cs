@@ -85,7 +85,7 @@ internal sealed class TextArtWindow : Form
         graphics.DrawString(phrase.Text.Trim().ToUpperInvariant(), font, Brushes.Black, 0, 0);
         // Capped at the bitmap width so the crop below stays inside it.
         var width = Math.Min(art.Width,
-            (int)Math.Ceiling(graphics.MeasureString(phrase.Text, font).Width));
+            (int)Math.Ceiling(graphics.MeasureString(phrase.Text.Trim().ToUpperInvariant(), font).Width));
         // Keeps 27 of the 36 rows, from y = 4 to y = 30.
         using var cropped = art.Clone(new Rectangle(0, 4, width, height - 9), art.PixelFormat);
         // One column per 5 pixels, within 5 to 40. A 150-pixel phrase gives 30 columns by 7 rows.
